@@ -1,0 +1,38 @@
+using Android.App;
+using Android.Content;
+using Android.Database;
+using Android.Views;
+using Android.Widget;
+using System.Collections.Generic;
+
+namespace DownMusicTube.Adapters
+{
+    public class CustomAdapter : CursorAdapter
+    {
+        public List<string> Dados;
+        private readonly Activity _context;
+        public CustomAdapter(Activity context, ICursor cursor, List<string> dados) : base(context, cursor)
+        {
+            Dados = dados;
+            _context = context;
+        }
+
+        public override void BindView(View view, Context context, ICursor cursor)
+        {
+            var titulo = view.FindViewById<TextView>(Resource.Id.titulo);
+            var descriptio = view.FindViewById<TextView>(Resource.Id.descricao);
+
+            titulo.Text = Dados[cursor.Position];
+
+            var x = cursor.GetInt(cursor.GetColumnIndex("Player"));
+            descriptio.Text = "Sistema de escolhar";
+            if (x == 0)
+                descriptio.Text = "MX Player";
+        }
+
+        public override View NewView(Context context, ICursor cursor, ViewGroup parent)
+        {
+            return _context.LayoutInflater.Inflate(Resource.Layout.ItemLayoutPlayer, parent, false);
+        }
+    }
+}
