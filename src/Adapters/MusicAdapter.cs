@@ -118,7 +118,7 @@ namespace DownMusicTube.Adapters
                                             fileInfo.Delete();
                                         }
 
-                                        _fragment.LoadMusic();
+                                        _fragment.LoadAudio();
                                     }
                                 }
                                 catch (UnauthorizedAccessException e1)
@@ -185,7 +185,7 @@ namespace DownMusicTube.Adapters
                                             fileInfo.Delete();
                                         }
 
-                                        _fragment.LoadMusic();
+                                        _fragment.LoadAudio();
                                     }
                                 }
                                 catch (UnauthorizedAccessException e1)

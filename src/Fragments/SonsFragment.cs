@@ -23,6 +23,7 @@ namespace DownMusicTube.Fragments
         private List<Audio> _audios;
         private SonsFragment _frag2;
         protected AdView _mAdView;
+        public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}{"/BraraVel/DownMusic Tube/MP3/"}";
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
