@@ -23,7 +23,9 @@ namespace DownMusicTube.Device
             this.output = output;
             Directory.CreateDirectory(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath);
             Directory.CreateDirectory(Android.OS.Environment.DataDirectory.AbsolutePath);
+            // The app's own files folder (Personal) lives in HOME; .NET answers it only once it exists.
             System.Environment.SetEnvironmentVariable("HOME", Android.OS.Environment.DataDirectory.AbsolutePath);
+            Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.DoNotVerify));
             Device = new Android.App.Device();
         }
 
