@@ -57,10 +57,10 @@ namespace DownMusicTube.Fragments
         }
         public void AtualizaMusicasListView(List<Musicas> listaMusicas, bool atualizarEstadoListView = true)
         {
-            // The adapter gets distinct titles, so duplicate titles appear once. Example: titles
-            // "B","A","A" give ["B","A"] while the full list is sorted to "A","A","B". The two
-            // lists can therefore differ in both length and order.
-            _adapter = new MusicasAPIAdapter(Activity, 0, listaMusicas.Select(c => c.title).Distinct().ToList(), listaMusicas.OrderBy(c => c.title).ToList());
+            // The adapter gets the titles of the sorted list itself, so its rows and the Musicas
+            // list line up one to one.
+            var musicas = listaMusicas.OrderBy(c => c.title).ToList();
+            _adapter = new MusicasAPIAdapter(Activity, 0, musicas.Select(c => c.title).ToList(), musicas);
             _listView.Adapter = _adapter;
             // Callers can pass false to keep the current visibility, for example while the list is
             // being filled.
