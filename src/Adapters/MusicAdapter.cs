@@ -90,7 +90,7 @@ namespace DownMusicTube.Adapters
                     {
                         if (arg.Item.ItemId.Equals(Resource.Id.action_delete))
                         {
-                            var test = Audios[cursor.Position];
+                            var test = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
 
                             AlertDialog.Builder builder = new AlertDialog.Builder(_context);
                             builder.SetTitle("Confirmar Exclusão");
@@ -157,7 +157,7 @@ namespace DownMusicTube.Adapters
                     {
                         if (arg.Item.ItemId.Equals(Resource.Id.action_delete))
                         {
-                            var test = Audios[cursor.Position];
+                            var test = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
 
                             AlertDialog.Builder builder = new AlertDialog.Builder(_context);
                             builder.SetTitle("Confirmar Exclusão");
