@@ -292,6 +292,14 @@ namespace DownMusicTube.Activities
                     case Resource.Id.nav_politica:
                         ListItemClicked(6);
                         break;
+                    case Resource.Id.nav_arquivos:
+                        item.SetVisible(false);
+                        ListItemClicked(7);
+                        break;
+                    case Resource.Id.nav_youtube:
+                        item.SetVisible(false);
+                        ListItemClicked(8);
+                        break;
                 }
 
                 Snackbar.Make(drawerLayout, "You selected: " + e.MenuItem.TitleFormatted, Snackbar.LengthLong).Show();
@@ -309,7 +317,7 @@ namespace DownMusicTube.Activities
         }
 
         /// <summary>
-        /// Positions 0 to 3 swap the content fragment; 4 to 6 launch another activity and return
+        /// Positions 0 to 3, 7 and 8 swap the content fragment; 4 to 6 launch another activity and return
         /// before any transaction, keeping the current screen.
         /// </summary>
         void ListItemClicked(int position)
@@ -374,6 +382,14 @@ namespace DownMusicTube.Activities
                     StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("http://pastebin.com/raw/mP8wtSGj")));
 
                     return;
+                case 7:
+                    _viewAberta = 7;
+                    fragment = MeusArquivosFragment.NewInstance();
+                    break;
+                case 8:
+                    _viewAberta = 8;
+                    fragment = PesquisaFragment.NewInstance();
+                    break;
             }
             this.SupportFragmentManager.BeginTransaction()
             .Replace(Resource.Id.content_frame, fragment)

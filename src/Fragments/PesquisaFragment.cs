@@ -66,6 +66,10 @@ namespace DownMusicTube.Fragments
                     _errorConverter = false;
                     ConverterMp3();
                     break;
+                case Resource.Id.action_mp4:
+                    _errorConverter = false;
+                    ConverterMp4();
+                    break;
             }
 
             return base.OnOptionsItemSelected(item);
