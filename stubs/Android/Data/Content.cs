@@ -1,7 +1,7 @@
 // Stand-in for Android.Content's ContentResolver, ContentProvider, [ContentProvider], ContentValues,
 // UriMatcher, ContentUris and CursorLoader (also the Android.Support.V4.Content one).
 // content://media/... goes to the device's media store; any other authority to the app's provider
-// class whose [ContentProvider] names it, created once per process with Application.Context.
+// class whose [ContentProvider] names it, created once per run of the app (its Application.Context).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace Android.Content
         {
             lock (Providers)
             {
-                if (Providers.TryGetValue(uri.Authority, out var found))
+                if (Providers.TryGetValue(uri.Authority, out var found) && found.Context == Android.App.Application.Context)
                     return found;
                 var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types).FirstOrDefault(t =>
                     t.IsSubclassOf(typeof(ContentProvider)) && !t.IsAbstract &&
