@@ -16,7 +16,7 @@ namespace DownMusicTube.Tests
             Assert.DoesNotContain("list musicaApi", screen);
             Assert.True(Directory.Exists(Mp3) && Directory.Exists(Mp4));
             Assert.Equal(1, Query("SELECT Player FROM configuration", c => c.MoveToFirst() ? c.GetInt(0) : -1));
-            Assert.Equal(1, Table<Atualizacao>().GetObjects().Count);
+            Assert.Single(Table<Atualizacao>().GetObjects());
         }
 
         [Fact]
