@@ -1,11 +1,13 @@
 // Stand-in for the main (UI) thread's looper: a single-thread SynchronizationContext that the
 // launcher pumps until the app is idle: nothing queued, no async-void method or WebClient call
-// running, no ProgressDialog showing and no HTTP request in flight, for a short quiet spell.
+// running, no ProgressDialog showing and no HTTP request in flight, for a short quiet spell. A
+// request counts for a second after its headers arrive, while the caller reads and parses the body.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Android.App
 {
@@ -78,7 +80,7 @@ namespace Android.App
             if (e.Key.EndsWith(".Start"))
                 Interlocked.Increment(ref requests);
             else if (e.Key.EndsWith(".Stop"))
-                Interlocked.Decrement(ref requests);
+                Task.Delay(1000).ContinueWith(_ => Interlocked.Decrement(ref requests));
         }
 
         void IObserver<DiagnosticListener>.OnCompleted() { }
