@@ -27,7 +27,7 @@ namespace Android.Database.Sqlite
         // OnCreate (user_version 0) or OnUpgrade runs in one transaction with the new user_version.
         SQLiteDatabase Open()
         {
-            if (_db != null && _db.IsOpen && File.Exists(_path))
+            if (_db != null && _db.IsOpen)
                 return _db;
             _db?.Close();
             var db = SQLiteDatabase.OpenOrCreateDatabase(_path, null);
