@@ -11,13 +11,17 @@ namespace DownMusicTube.Tests
             Phone.Start();
             Assert.Contains("0: Player de streaming | Sistema de escolhar", Do("nav nav_configuracao"));
 
-            Do("tap 0", "dialog 0");
+            Do("tap 0");
+            Assert.Contains("0: Player de streaming | MX Player", Do("dialog 0"));
             Assert.Equal(0, MainActivity.TipoPlayer);
-            Assert.Contains("0: Player de streaming | MX Player", Do("nav nav_configuracao"));
 
-            Do("menu configuracao_menu", "tap 0", "dialog 1");
+            Do("tap 0");
+            Assert.Contains("0: Player de streaming | Sistema de escolhar", Do("dialog 1"));
             Assert.Equal(1, MainActivity.TipoPlayer);
             Assert.Equal("1", Query("SELECT Player FROM configuration", c => c.MoveToFirst() ? c.GetString(0) : null));
+
+            Do("nav nav_musicas");
+            Assert.Contains("0: Ocean Lights", Do("search ocean"));
         }
 
         [Fact]

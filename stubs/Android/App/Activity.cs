@@ -59,9 +59,21 @@ namespace Android.App
         public Permission CheckSelfPermission(string permission) =>
             Device.Current.Granted.Contains(permission) ? Permission.Granted : Permission.Denied;
 
-        public void Recreate() { }
+        /// <summary>Once the caller returns, a new instance of this class takes this one's place, built
+        /// from saved state with the fragments that were in its containers.</summary>
+        public void Recreate() => Device.Current.Looper.Post(_ =>
+        {
+            var activity = (Activity)Activator.CreateInstance(GetType());
+            Device.Current.Activities[Device.Current.Activities.IndexOf(this)] = activity;
+            activity.PerformCreate(new Bundle());
+            activity.RestoreFragments(this);
+            activity.PerformStart();
+            activity.PerformCreateOptionsMenu();
+            activity.PerformResume();
+        }, null);
 
-        internal void PerformCreate() => OnCreate(null);
+        internal virtual void RestoreFragments(Activity old) { }
+        internal void PerformCreate(Bundle savedInstanceState = null) => OnCreate(savedInstanceState);
         internal void PerformStart() => OnStart();
         internal void PerformResume() => OnResume();
 

@@ -20,6 +20,7 @@ namespace Android.Support.V4.App
         public bool HasOptionsMenu { get; set; }
         public View View { get; private set; }
         internal ViewGroup Container;
+        internal int ContainerId;
 
         public virtual void OnAttach(Android.App.Activity activity) { }
         public virtual void OnCreate(Bundle savedInstanceState) { }
@@ -58,6 +59,21 @@ namespace Android.Support.V4.App
         internal readonly List<Fragment> Attached = new List<Fragment>();
         public FragmentManager SupportFragmentManager => new FragmentManager(this);
         public override IEnumerable<Fragment> Fragments => Attached.ToList();
+
+        /// <summary>Each fragment that a transaction put in a container comes back from its class and
+        /// Arguments; the old activity's fragments are destroyed.</summary>
+        internal override void RestoreFragments(Android.App.Activity old)
+        {
+            foreach (var fragment in old.Fragments)
+            {
+                fragment.Detach();
+                if (fragment.ContainerId == 0)
+                    continue;
+                var copy = (Fragment)Activator.CreateInstance(fragment.GetType());
+                copy.Arguments = fragment.Arguments;
+                SupportFragmentManager.BeginTransaction().Replace(fragment.ContainerId, copy).Commit();
+            }
+        }
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -88,6 +104,7 @@ namespace Android.Support.V4.App
                     old.Detach();
                 container.RemoveAllViews();
                 manager.Add(container, fragment);
+                fragment.ContainerId = containerViewId;
                 container.AddView(fragment.View);
             });
             return this;
