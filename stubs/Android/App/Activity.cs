@@ -65,16 +65,21 @@ namespace Android.App
         {
             var activity = (Activity)Activator.CreateInstance(GetType());
             Device.Current.Activities[Device.Current.Activities.IndexOf(this)] = activity;
-            activity.PerformCreate(new Bundle());
-            activity.RestoreFragments(this);
-            activity.PerformStart();
-            activity.PerformCreateOptionsMenu();
-            activity.PerformResume();
+            activity.PerformLaunch(new Bundle(), Fragments);
         }, null);
 
-        internal virtual void RestoreFragments(Activity old) { }
-        internal void PerformCreate(Bundle savedInstanceState = null) => OnCreate(savedInstanceState);
-        internal void PerformStart() => OnStart();
+        /// <summary>Creates the activity, with the saved fragments back in their containers, starts it,
+        /// gives it its options menu and resumes it.</summary>
+        internal void PerformLaunch(Bundle savedInstanceState, IEnumerable<Android.Support.V4.App.Fragment> saved)
+        {
+            OnCreate(savedInstanceState);
+            RestoreFragments(saved);
+            OnStart();
+            PerformCreateOptionsMenu();
+            OnResume();
+        }
+
+        internal virtual void RestoreFragments(IEnumerable<Android.Support.V4.App.Fragment> saved) { }
         internal void PerformResume() => OnResume();
 
         internal void PerformCreateOptionsMenu()

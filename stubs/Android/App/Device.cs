@@ -56,10 +56,7 @@ namespace Android.App
             Activities.RemoveAll(a => a.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true);
             var activity = (Activity)Activator.CreateInstance(type);
             Activities.Add(activity);
-            activity.PerformCreate();
-            activity.PerformStart();
-            activity.PerformCreateOptionsMenu();
-            activity.PerformResume();
+            activity.PerformLaunch(null, Enumerable.Empty<Android.Support.V4.App.Fragment>());
         }
     }
 

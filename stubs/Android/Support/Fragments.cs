@@ -62,9 +62,9 @@ namespace Android.Support.V4.App
 
         /// <summary>Each fragment that a transaction put in a container comes back from its class and
         /// Arguments; the old activity's fragments are destroyed.</summary>
-        internal override void RestoreFragments(Android.App.Activity old)
+        internal override void RestoreFragments(IEnumerable<Fragment> saved)
         {
-            foreach (var fragment in old.Fragments)
+            foreach (var fragment in saved)
             {
                 fragment.Detach();
                 if (fragment.ContainerId == 0)
