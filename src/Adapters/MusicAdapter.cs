@@ -76,7 +76,12 @@ namespace DownMusicTube.Adapters
                 }
 
                 var imageMore = view.FindViewById<ImageView>(Resource.Id.imageMore);
+                // A recycled view keeps the handlers of its first bind, which read the row from
+                // this tag; only a new view gets them.
+                var recycled = imageMore.GetTag(Resource.Id.imageMusic) != null;
                 imageMore.SetTag(Resource.Id.imageMusic, cursor.Position);
+                if (recycled)
+                    return;
                 imageMore.Click += delegate
                 {
                     if (_menu != null)
@@ -211,7 +216,10 @@ namespace DownMusicTube.Adapters
                 };
 
             }
-            catch { }
+            catch (Exception e)
+            {
+                Toast.MakeText(_context, e.Message, ToastLength.Short).Show();
+            }
             
         }
 

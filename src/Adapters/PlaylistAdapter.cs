@@ -47,8 +47,8 @@ namespace DownMusicTube.Adapters
                     ImageView _image = view.FindViewById<ImageView>(Resource.Id.img_card);
                     CardView dbLayout = view.FindViewById<CardView>(Resource.Id.cardView1);
 
-                    // Views here are recycled by CursorAdapter, so each bind adds another Click
-                    // and LongClick handler to the same view.
+                    // Views here are recycled by CursorAdapter, so only a view's first bind adds
+                    // its Click and LongClick handlers.
                     tvTitle.Text = Videos[cursor.Position].Title;
 
                     if (Videos[cursor.Position].Title.Length > 53)
@@ -78,7 +78,10 @@ namespace DownMusicTube.Adapters
                     ImageView imageMore = view.FindViewById<ImageView>(Resource.Id.imagemMais);
                     // The tag is refreshed on every bind, so a recycled view's handlers read the
                     // current row position rather than the position it had when created.
+                    var recycled = imageMore.GetTag(Resource.Id.img_card) != null;
                     imageMore.SetTag(Resource.Id.img_card, cursor.Position);
+                    if (recycled)
+                        return;
 
                     imageMore.Click += (s, arg) =>
                     {

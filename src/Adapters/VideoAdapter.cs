@@ -82,9 +82,12 @@ namespace DownMusicTube.Adapters
 
                 //Get mp3
                 ImageView imageMore = view.FindViewById<ImageView>(Resource.Id.imagemMais);
-                // Recycled views gain an extra Click handler on each bind; the tag is updated so
-                // every handler reads the current position.
+                // A recycled view keeps the Click handler of its first bind; the tag is updated so
+                // that handler reads the current position.
+                var recycled = imageMore.GetTag(Resource.Id.img_card) != null;
                 imageMore.SetTag(Resource.Id.img_card, cursor.Position);
+                if (recycled)
+                    return;
 
                 imageMore.Click += (s, arg) =>
                 {

@@ -54,6 +54,18 @@ namespace DownMusicTube.Tests
         protected string Download(string query, int row) =>
             Do("nav nav_musicas", "search " + query, $"tap {row} imagemMais", "popup action_download");
 
+        /// <summary>Binds each row of the visible list again on its own view, as a ListView does while
+        /// it scrolls.</summary>
+        protected void Scroll()
+        {
+            var list = Phone.Device.Foreground.ContentView.VisibleTree.OfType<Android.Widget.ListView>().First();
+            for (var i = 0; i < list.Rows.Count; i++)
+                list.Adapter.GetView(i, list.Rows[i], list);
+        }
+
+        /// <summary>How many popup menus an action opened.</summary>
+        protected static int Popups(string output) => output.Split("Popup:").Length - 1;
+
         /// <summary>A file the phone got by other means, registered with the media scanner.</summary>
         protected static void Place(string path, string title, string artist, long milliseconds)
         {

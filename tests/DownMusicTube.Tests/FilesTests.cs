@@ -45,7 +45,10 @@ namespace DownMusicTube.Tests
             Assert.Contains("1: Older Clip | 01:01 | Channel A", videos);
 
             var chooser = $"chooser \"Reproduzir com\" over action=android.intent.action.VIEW type=video/* package= data=file://{Mp4}older.mp4";
-            Assert.Contains(chooser, Do("tap 1 imagemMais", "popup action_play"));
+            Scroll();
+            var played = Do("tap 1 imagemMais", "popup action_play");
+            Assert.Equal(1, Popups(played));
+            Assert.Contains(chooser, played);
             MainActivity.TipoPlayer = 0;
             Assert.Contains($"action=android.intent.action.VIEW type=video/* package=com.mxtech.videoplayer.ad data=file://{Mp4}older.mp4", Do("tap 1 imagemMais", "popup action_play"));
 
@@ -67,10 +70,15 @@ namespace DownMusicTube.Tests
             var favourites = Do("nav nav_favorito");
             Assert.Contains("list listAudios: 1 rows", favourites);
             Assert.Contains("0: Newer Clip | 01:02:03 | Channel B", favourites);
-            Assert.Contains($"type=video/* package= data=file://{Mp4}newer.mp4", Do("hold 0", "popup action_play"));
+            Scroll();
+            var played = Do("hold 0", "popup action_play");
+            Assert.Equal(1, Popups(played));
+            Assert.Contains($"type=video/* package= data=file://{Mp4}newer.mp4", played);
 
             File.Delete(Mp4 + "newer.mp4");
-            Assert.Contains("Toast: Arquivo não encontrado!", Do("tap 0 imagemMais", "popup action_play"));
+            var gone = Do("tap 0 imagemMais", "popup action_play");
+            Assert.Equal(1, Popups(gone));
+            Assert.Contains("Toast: Arquivo não encontrado!", gone);
 
             Do("tap 0 imagemMais");
             var empty = Do("popup action_remove");
