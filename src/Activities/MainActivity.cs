@@ -48,6 +48,7 @@ namespace DownMusicTube.Activities
         private int oldPosition = -1;
         private System.Net.WebClient _webClient;
         private System.Net.WebClient _wc;
+        private HttpClient _client;
         DataAcess<Musicas> _dataAcess;
         DataAcess<Atualizacao> _dataAcessAT;
         public List<Atualizacao> Atualizacao;
@@ -116,7 +117,7 @@ namespace DownMusicTube.Activities
                                 _dataAcessAT.DeleteObjectAllAtualizacao();
                                 _dataAcessAT.InsertObjectAll(Atualizacao);
                             }
-                            else if (Convert.ToDateTime(version[0].HoraAtualizacao) < Convert.ToDateTime(Atualizacao[0].HoraAtualizacao))
+                            else if (Convert.ToDateTime(version[0].DataAtualizacao) == Convert.ToDateTime(Atualizacao[0].DataAtualizacao) && Convert.ToDateTime(version[0].HoraAtualizacao) < Convert.ToDateTime(Atualizacao[0].HoraAtualizacao))
                             {
                                 _dataAcessAT.DeleteObjectAllAtualizacao();
                                 _dataAcessAT.InsertObjectAll(Atualizacao);
@@ -174,6 +175,7 @@ namespace DownMusicTube.Activities
                 {
                     writableDb.ExecSQL("INSERT INTO configuration(Player) VALUES('1')");
                 }
+                cursor.Close();
             }
             catch (Exception ex)
             {
@@ -214,7 +216,7 @@ namespace DownMusicTube.Activities
 
         /// <summary>
         /// Runs each time the activity becomes visible. The permission request is not awaited to
-        /// completion, so on first launch the folders may be created before access is granted.
+        /// completion, so on first launch the folders are made at a later start, once access is granted.
         /// </summary>
         protected override async void OnStart()
         {
@@ -222,7 +224,7 @@ namespace DownMusicTube.Activities
             await GetPermissionAsync();
             // Subfolders are created only together with the root folder; if the root exists but
             // MP3/ or MP4/ was deleted, they are not recreated here.
-            if (!Directory.Exists(RootPath))
+            if (IsAllowed() && !Directory.Exists(RootPath))
             {
                 Directory.CreateDirectory(RootPath);
                 Directory.CreateDirectory(string.Format("{0}{1}", RootPath, "MP3/"));
@@ -356,10 +358,15 @@ namespace DownMusicTube.Activities
                     //Datatype, with for example Text or images as Attachment possible.  
                     email.SetType("message/rfc822");
 
-                    StartActivity(email);
+                    try
+                    {
+                        StartActivity(email);
+                    }
+                    catch (Exception ex)
+                    {
+                        Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                    }
 
-                    // Without an installed email app, StartActivity throws here; unlike the share
-                    // case, this call has no catch.
                     return;
                 case 5:
                     _viewAberta = 5;
@@ -410,6 +417,7 @@ namespace DownMusicTube.Activities
                     drawerLayout.OpenDrawer(GravityCompat.Start);
                     return true;
                 case Resource.Id.configuracao_menu:
+                    _viewAberta = 3;
                     this.SupportFragmentManager.BeginTransaction()
                 .Replace(Resource.Id.content_frame, ConfiguracaoFragment.NewInstance())
                 .Commit();
@@ -460,8 +468,7 @@ namespace DownMusicTube.Activities
                     // other screens are left unhandled.
                     if (_viewAberta == 1)
                     {
-                        // The query is lowercased and appended directly to the URL path without
-                        // encoding.
+                        // The query is lowercased, then encoded as one segment of the URL path.
                         BuscaMusicas(1, e.Query.ToLower());
                         Toast.MakeText(this, "Procurando por: " + e.Query, ToastLength.Short).Show();
                         e.Handled = true;
@@ -490,7 +497,7 @@ namespace DownMusicTube.Activities
                 _dialog.SetCanceledOnTouchOutside(false);
                 _dialog.Show();
 
-                string url = "https://audio-service.example/api/v1/audio/" + musica;
+                string url = "https://audio-service.example/api/v1/audio/" + System.Uri.EscapeDataString(musica);
                 var TesteatualizacaoApp = _dataAcessAT.GetObjects();
 
                 var V = Application.Context.ApplicationContext.PackageManager.GetPackageInfo(Application.Context.ApplicationContext.PackageName, 0).VersionCode;
@@ -501,7 +508,7 @@ namespace DownMusicTube.Activities
                     url = "https://audio-service.example/api/v1/audio/" + "";
                 }
 
-                using (var client = new HttpClient())
+                using (var client = _client = new HttpClient())
                 {
                     client.Timeout = TimeSpan.FromMilliseconds(180000);
                     client.DefaultRequestHeaders.Add("postman-token", "YOUR_POSTMAN_TOKEN");
@@ -540,18 +547,20 @@ namespace DownMusicTube.Activities
             }
             finally
             {
-                // Hide runs on every path, including after the user has already dismissed the
+                // Dismiss runs on every path, including after the user has already dismissed the
                 // dialog with Cancelar.
-                _dialog.Hide();
+                _dialog.Dismiss();
             }
         }
 
         /// <summary>
-        /// Handles the dialog's cancel button: cancels and disposes any running download clients,
-        /// then closes the dialog.
+        /// Handles the dialog's cancel button: cancels the running search request and any running
+        /// download clients, then closes the dialog.
         /// </summary>
         private void _dialog_DismissEvent(object sender, DialogClickEventArgs e)
         {
+            _client?.CancelPendingRequests();
+
             if (_wc != null)
             {
                 _wc.CancelAsync();
