@@ -158,10 +158,11 @@ namespace DownMusicTube.Adapters
         /// </summary>
         public async Task ConverterMp3(string prmurl, string prmName)
         {
+            // Each download keeps its own dialog; once the user has closed it, nothing is saved.
+            var dialog = _dialog = new ProgressDialog(_context);
             try
             {
                 //criando dialog e botão de cancelamento
-                _dialog = new ProgressDialog(_context);
                 _dialog.SetProgressStyle(ProgressDialogStyle.Spinner);
                 _dialog.SetTitle("MusicTube - Aguarde!");
                 _dialog.SetMessage("Baixando música...");
@@ -183,6 +184,8 @@ namespace DownMusicTube.Adapters
                 if (audio.Count > 0)
                 {
                     var mp3 = await audio[0].GetBytesAsync();
+                    if (!dialog.IsShowing)
+                        return;
 
                     //write the bytes into the file
                     var path = RootPath + "MP3/" + NomeArquivo(prmName) + ".aac";
@@ -205,13 +208,13 @@ namespace DownMusicTube.Adapters
             {
                 // Runs on success, failure and cancel, so the spinner never stays on screen after
                 // the task ends.
-                _dialog.Hide();
+                dialog.Dismiss();
             }
         }
 
         private void _dialog_DismissEvent(object sender, DialogClickEventArgs e)
         {
-            this._dialog.Dismiss();
+            ((IDialogInterface)sender).Dismiss();
         }
 
         /// <summary>

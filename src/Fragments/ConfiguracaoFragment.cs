@@ -79,11 +79,13 @@ namespace DownMusicTube.Fragments
                 Java.Lang.Object[] queryArgs = { args.Which.ToString(), _id };
                 // With an empty table there is nothing to update, so the first choice inserts the
                 // only row instead.
-                if (database.RawQuery("SELECT _id FROM configuration ", null).Count == 0)
+                var rows = database.RawQuery("SELECT _id FROM configuration ", null);
+                if (rows.Count == 0)
                 {
                     queryUpdate = "INSERT INTO configuration(Player) VALUES(?)";
                     queryArgs = new Java.Lang.Object[] { args.Which.ToString() };
                 }
+                rows.Close();
 
                 // Recreate only schedules the rebuild; the statements below still run on this
                 // instance before that happens.

@@ -82,8 +82,9 @@ namespace DownMusicTube.Fragments
             }
             finally
             {
-                // The early return still runs this cleanup, so the database is closed on both
-                // paths.
+                // The early return still runs this cleanup, so the count cursor and the database
+                // are closed on both paths.
+                _cursor?.Close();
                 downTubeDatabase.Dispose();
                 database.Close();
                 database.Dispose();

@@ -81,7 +81,7 @@ namespace DownMusicTube.Fragments
             {
                 _extensao = ".mp3";
                 _pathFolder = "MP3/";
-                var uri = $"http://www.youtubeinmp3.com/download/?video={_webview.Url}";
+                var uri = $"http://www.youtubeinmp3.com/download/?video={Uri.EscapeDataString(_webview.Url)}";
                 _title = _webview.Title;
                 var htmldoc = await new HtmlWeb().LoadFromWebAsync(uri);
                 var root = htmldoc.GetElementbyId("download");
@@ -137,7 +137,7 @@ namespace DownMusicTube.Fragments
                 _pathFolder = "MP4/";
 
                 string appUrl =
-                    $"https://www.saveitoffline.com/process/?url={_webview.Url}&type=json";
+                    $"https://www.saveitoffline.com/process/?url={Uri.EscapeDataString(_webview.Url)}&type=json";
                 var jsonDownload = new RootObject();
                 using (WebClient w = new WebClient())
                 {
@@ -213,7 +213,7 @@ namespace DownMusicTube.Fragments
                 }
                 finally
                 {
-                    _dialog.Hide();
+                    _dialog.Dismiss();
                     _webClient.Dispose();
                 }
             }
