@@ -409,9 +409,7 @@ namespace DownMusicTube.Activities
         /// </summary>
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            var id = item.ItemId;
-
-            switch (id)
+            switch (item.ItemId)
             {
                 case Android.Resource.Id.Home:
                     drawerLayout.OpenDrawer(GravityCompat.Start);

@@ -201,8 +201,7 @@ namespace DownMusicTube.Adapters
             catch (System.Exception ex)
             {
                 _baixou = false;
-                var a = ex.Message;
-                Toast.MakeText(_context, a, ToastLength.Long).Show();
+                Toast.MakeText(_context, ex.Message, ToastLength.Long).Show();
             }
             finally
             {

@@ -27,7 +27,7 @@ namespace DownMusicTube.Adapters
         /// The Playlist list is indexed by cursor position, so it must match the cursor row for
         /// row.
         /// </summary>
-        public PlaylistAdapter(Activity context, ICursor cursor, List<Playlist> theVideos, ref FavoritoFragment fragment) : base(context, cursor)
+        public PlaylistAdapter(Activity context, ICursor cursor, List<Playlist> theVideos, FavoritoFragment fragment) : base(context, cursor)
         {
             this._context = context;
             this.Videos = theVideos;

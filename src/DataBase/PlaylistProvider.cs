@@ -73,9 +73,7 @@ namespace DownMusicTube.DataBase
 
         public override ICursor Query(Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            var uriType = uriMatcher.Match(uri);
-
-            switch (uriType)
+            switch (uriMatcher.Match(uri))
             {
                 case GET_ALL:
                     return GetFromDatabase();

@@ -39,8 +39,7 @@ namespace DownMusicTube.Fragments
         /// </summary>
         public static ConfiguracaoFragment NewInstance()
         {
-            var frag1 = new ConfiguracaoFragment { Arguments = new Bundle() };
-            return frag1;
+            return new ConfiguracaoFragment { Arguments = new Bundle() };
         }
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)

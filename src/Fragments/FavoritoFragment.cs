@@ -25,21 +25,16 @@ namespace DownMusicTube.Fragments
         private List<Playlist> _playlists;
         public ListView _audioList;
         private ICursor _cursor;
-        private FavoritoFragment _frag2;
         protected AdView _mAdView;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            // The adapter takes a ref argument, and the fragment itself cannot be passed by ref,
-            // so the field holds it.
-            _frag2 = this;
         }
 
         public static FavoritoFragment NewInstance()
         {
-            var frag1 = new FavoritoFragment { Arguments = new Bundle() };
-            return frag1;
+            return new FavoritoFragment { Arguments = new Bundle() };
         }
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
@@ -126,7 +121,7 @@ namespace DownMusicTube.Fragments
                 }
 
 
-                var adapterAudio = new PlaylistAdapter(Activity, _cursor, _playlists, ref _frag2);
+                var adapterAudio = new PlaylistAdapter(Activity, _cursor, _playlists, this);
                 _audioList.Adapter = adapterAudio;
                 // An empty adapter hides the list, which keeps this rule the same as the early
                 // return above.

@@ -38,8 +38,7 @@ namespace DownMusicTube.Fragments
 
         public static MeusArquivosFragment NewInstance()
         {
-            var frag1 = new MeusArquivosFragment { Arguments = new Bundle() };
-            return frag1;
+            return new MeusArquivosFragment { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -48,8 +48,7 @@ namespace DownMusicTube.Fragments
 
         public static PesquisaFragment NewInstance()
         {
-            var frag1 = new PesquisaFragment { Arguments = new Bundle() };
-            return frag1;
+            return new PesquisaFragment { Arguments = new Bundle() };
         }
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
@@ -138,7 +137,7 @@ namespace DownMusicTube.Fragments
 
                 string appUrl =
                     $"https://www.saveitoffline.com/process/?url={Uri.EscapeDataString(_webview.Url)}&type=json";
-                var jsonDownload = new RootObject();
+                RootObject jsonDownload;
                 using (WebClient w = new WebClient())
                 {
                     var strJson = w.DownloadString(appUrl);

@@ -27,8 +27,7 @@ namespace DownMusicTube.Fragments
 
         public static PesquisaYoutubeFragment NewInstance()
         {
-            var frag1 = new PesquisaYoutubeFragment { Arguments = new Bundle() };
-            return frag1;
+            return new PesquisaYoutubeFragment { Arguments = new Bundle() };
         }
 
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)

@@ -21,19 +21,16 @@ namespace DownMusicTube.Fragments
     {
         public ListView _audioList;
         private List<Audio> _audios;
-        private SonsFragment _frag2;
         protected AdView _mAdView;
         public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}{"/BraraVel/DownMusic Tube/MP3/"}";
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            _frag2 = this;
         }
 
         public static SonsFragment NewInstance()
         {
-            var frag1 = new SonsFragment { Arguments = new Bundle() };
-            return frag1;
+            return new SonsFragment { Arguments = new Bundle() };
         }
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Bundle savedInstanceState)
         {
@@ -95,7 +92,7 @@ namespace DownMusicTube.Fragments
             }
 
             // The cursor is left open because the adapter receives it along with the list.
-            var adapterAudio = new MusicAdapter(Activity, cursor, _audios, _frag2);
+            var adapterAudio = new MusicAdapter(Activity, cursor, _audios, this);
             _audioList.Adapter = adapterAudio;
             _audioList.Visibility = adapterAudio.IsEmpty ? ViewStates.Gone : ViewStates.Visible;
         }

@@ -17,18 +17,15 @@ namespace DownMusicTube.Fragments
     {
         public ListView _videoList;
         private List<Audio> _videos;
-        private VideosFragment _frag2;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            _frag2 = this;
         }
 
         public static VideosFragment NewInstance()
         {
-            var frag2 = new VideosFragment { Arguments = new Bundle() };
-            return frag2;
+            return new VideosFragment { Arguments = new Bundle() };
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -79,7 +76,7 @@ namespace DownMusicTube.Fragments
                 while (moreVideo.MoveToNext());
             }
 
-            var video = new VideoAdapter(Activity, moreVideo, _videos, _frag2);
+            var video = new VideoAdapter(Activity, moreVideo, _videos, this);
             _videoList.Adapter = video;
             _videoList.Visibility = video.IsEmpty ? ViewStates.Gone : ViewStates.Visible;
         }
