@@ -198,7 +198,7 @@ namespace DownMusicTube.Activities
         bool IsAllowed()
         {
             //OS is lower than Marshmallow
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
             {
                 return true;
 

@@ -167,7 +167,7 @@ namespace DownMusicTube.Adapters
                 _dialog.SetTitle("MusicTube - Aguarde!");
                 _dialog.SetMessage("Baixando música...");
                 _dialog.SetCancelable(true);
-                _dialog.SetButton("Cancelar", new EventHandler<DialogClickEventArgs>(_dialog_DismissEvent));
+                _dialog.SetButton("Cancelar", _dialog_DismissEvent);
                 _dialog.SetCanceledOnTouchOutside(false);
                 _dialog.Show();
 

@@ -49,7 +49,7 @@ namespace DownMusicTube.Fragments
             //find and populate the listview
             _configList = view.FindViewById<ListView>(Resource.Id.configList);
             LoadData();
-            _mAdView = view.FindViewById<AdView>(Resource.Id.adView2) as AdView;
+            _mAdView = view.FindViewById<AdView>(Resource.Id.adView2);
 
             var adRequest = new AdRequest.Builder().Build();
             _mAdView.LoadAd(adRequest);
@@ -63,12 +63,12 @@ namespace DownMusicTube.Fragments
         void _configList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             Android.App.AlertDialog alert = null;
-            string[] playerArray = new string[] { "MX Player", "Sistema de escolha" }; ;
+            string[] playerArray = new string[] { "MX Player", "Sistema de escolha" };
             var builder = new AlertDialog.Builder(Activity);
             builder.SetTitle("Player de streaming");
             // The checked item starts at MainActivity.TipoPlayer, so that value must be 0 or 1 to
             // match playerArray.
-            builder.SetSingleChoiceItems(playerArray, MainActivity.TipoPlayer, (EventHandler<DialogClickEventArgs>)((sendere, args) =>
+            builder.SetSingleChoiceItems(playerArray, MainActivity.TipoPlayer, (sendere, args) =>
             {
                 DownTubeDataBase db = new DownTubeDataBase(Activity);
                 SQLiteDatabase database = db.WritableDatabase;
@@ -103,11 +103,11 @@ namespace DownMusicTube.Fragments
                 db.Dispose();
                 // alert is assigned before Show, so it is never null by the time a click arrives.
                 alert.Dismiss();
-            }));
-            builder.SetNegativeButton("Cancel", (EventHandler<DialogClickEventArgs>)((senderAlert, args) =>
+            });
+            builder.SetNegativeButton("Cancel", (senderAlert, args) =>
             {
                 alert.Dismiss();
-            }));
+            });
             alert = builder.Create();
             alert.Show();
         }

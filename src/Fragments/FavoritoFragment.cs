@@ -43,7 +43,7 @@ namespace DownMusicTube.Fragments
             var view = inflater.Inflate(Resource.Layout.favoritos_layout, null);
             //find and populate the listview
             _audioList = view.FindViewById<ListView>(Resource.Id.listAudios);
-            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1) as AdView;
+            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1);
 
             var adRequest = new AdRequest.Builder().Build();
             _mAdView.LoadAd(adRequest);

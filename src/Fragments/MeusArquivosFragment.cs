@@ -47,7 +47,7 @@ namespace DownMusicTube.Fragments
 
             _tabLayout = view.FindViewById<TabLayout>(Resource.Id.tabs);
 
-            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1) as AdView;
+            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1);
 
             // DeviceId is the telephony identifier and needs the phone-state permission to read.
             TelephonyManager telephonyManager = (TelephonyManager)_myContext.GetSystemService(Context.TelephonyService);
@@ -108,7 +108,7 @@ namespace DownMusicTube.Fragments
         {
             _tabLayout.GetTabAt(0).SetIcon(Resource.Drawable.retour_musica);
             _tabLayout.GetTabAt(1).SetIcon(Resource.Drawable.retour_es_musica);
-            _tabLayout.GetTabAt(2).SetIcon((Resource.Drawable.retour_selected_musica));
+            _tabLayout.GetTabAt(2).SetIcon(Resource.Drawable.retour_selected_musica);
         }
         #endregion
 

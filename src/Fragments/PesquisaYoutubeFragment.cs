@@ -42,7 +42,7 @@ namespace DownMusicTube.Fragments
             Config config = new Config();
             _dataAcess = new DataAcess<Musicas>(config.Plataforma, config.DiretorioDb);
             List<Musicas> yt = _dataAcess.GetObjects();
-            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1) as AdView;
+            _mAdView = view.FindViewById<AdView>(Resource.Id.adView1);
 
             var adRequest = new AdRequest.Builder().Build();
             _mAdView.LoadAd(adRequest);
