@@ -76,7 +76,7 @@ namespace DownMusicTube.Activities
         /// Trailing slash matters: the MP3/ and MP4/ subfolders are built by plain string
         /// concatenation onto this path.
         /// </summary>
-        public static string RootPath = string.Format("{0}{1}", Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "/BraraVel/DownMusic Tube/");
+        public static string RootPath = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/BraraVel/DownMusic Tube/";
 
         /// <summary>
         /// Runs fire-and-forget from OnCreate (async void), so any exception must be caught inside;
@@ -227,11 +227,11 @@ namespace DownMusicTube.Activities
             if (IsAllowed() && !Directory.Exists(RootPath))
             {
                 Directory.CreateDirectory(RootPath);
-                Directory.CreateDirectory(string.Format("{0}{1}", RootPath, "MP3/"));
-                Directory.CreateDirectory(string.Format("{0}{1}", RootPath, "MP4/"));
+                Directory.CreateDirectory(RootPath + "MP3/");
+                Directory.CreateDirectory(RootPath + "MP4/");
                 // Scanning the new folders makes them show up to other apps and over USB without a
                 // reboot.
-                MediaScannerConnection.ScanFile(this, new string[] { RootPath, string.Format("{0}{1}", RootPath, "MP3/"), string.Format("{0}{1}", RootPath, "MP4/") },
+                MediaScannerConnection.ScanFile(this, new string[] { RootPath, RootPath + "MP3/", RootPath + "MP4/" },
                                                 null, null);
             }
             LoadData();

@@ -47,7 +47,7 @@ namespace DownMusicTube.Adapters
                 titleTextView.Text = Audios[cursor.Position].Title;
                 if (Audios[cursor.Position].Title.Length > 53)
                 {
-                    titleTextView.Text = $"{Audios[cursor.Position].Title.Substring(0, 53)}{"..."}";
+                    titleTextView.Text = $"{Audios[cursor.Position].Title.Substring(0, 53)}...";
                 }
 
                 var milliseconds = Convert.ToInt64(Audios[cursor.Position].Duration);
@@ -114,7 +114,7 @@ namespace DownMusicTube.Adapters
                                             fileInfo.Delete();
                                         }
 
-                                        var fileDelete = $"{SonsFragment.RootPath}{""}{test.Title}{".mp3"}";
+                                        var fileDelete = $"{SonsFragment.RootPath}{test.Title}.mp3";
 
                                         fileInfo = new FileInfo(fileDelete);
 
@@ -181,7 +181,7 @@ namespace DownMusicTube.Adapters
                                             fileInfo.Delete();
                                         }
 
-                                        var fileDelete = $"{SonsFragment.RootPath}{""}{test.Title}{".mp3"}";
+                                        var fileDelete = $"{SonsFragment.RootPath}{test.Title}.mp3";
 
                                         fileInfo = new FileInfo(fileDelete);
 

@@ -29,7 +29,7 @@ namespace DownMusicTube.Fragments
         private bool _errorConverter;
         private string _extensao;
         private string _title;
-        public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}{"/BraraVel/DownMusic Tube/"}";
+        public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}/BraraVel/DownMusic Tube/";
         private string _pathFolder;
         protected InterstitialAd _mInterstitialAd;
         protected AdView _mAdView;

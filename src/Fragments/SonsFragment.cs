@@ -22,7 +22,7 @@ namespace DownMusicTube.Fragments
         public ListView _audioList;
         private List<Audio> _audios;
         protected AdView _mAdView;
-        public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}{"/BraraVel/DownMusic Tube/MP3/"}";
+        public static string RootPath = $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}/BraraVel/DownMusic Tube/MP3/";
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -64,7 +64,7 @@ namespace DownMusicTube.Fragments
             string where = MediaStore.Audio.AudioColumns.IsMusic + " != 0"
                   + " AND " + MediaStore.Audio.AudioColumns.Data + " LIKE ?";
             // The trailing "/%" is a LIKE wildcard, so files in subfolders of MP3 also match.
-            string[] whereArgs = { string.Format("{0}{1}", Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "/BraraVel/DownMusic Tube/MP3" + "/" + "%") };
+            string[] whereArgs = { Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/BraraVel/DownMusic Tube/MP3/%" };
 
             Android.Content.CursorLoader cursorLoader = new Android.Content.CursorLoader(this.Activity, uris,
                 proj, where, whereArgs, sortOrder);

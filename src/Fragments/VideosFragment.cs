@@ -52,7 +52,7 @@ namespace DownMusicTube.Fragments
             var uri = Android.Provider.MediaStore.Video.Media.ExternalContentUri;
 
             var sql = "_data LIKE ?";
-            var sqlArgs = new[] { $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}{"/BraraVel/DownMusic Tube/MP4/%"}" };
+            var sqlArgs = new[] { $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}/BraraVel/DownMusic Tube/MP4/%" };
 
             var sortOrder = $"{MediaStore.Images.Media.InterfaceConsts.DateAdded} DESC";
             var moreVideo = (ICursor)new CursorLoader(Activity, uri, projection, sql, sqlArgs, sortOrder).LoadInBackground();
