@@ -37,9 +37,9 @@ namespace DownMusicTube.Activities
     [Activity(Label = "@string/app_name", Icon = "@drawable/Icon", ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, LaunchMode = Android.Content.PM.LaunchMode.SingleInstance)]
     public class MainActivity : BaseActivity
     {
-        PesquisaYoutubeFragment _grupoPesquisaFragment = null;
+        PesquisaYoutubeFragment _pesquisaYoutubeFragment = null;
         Android.Support.V7.Widget.SearchView _searchView;
-        IMenuItem item;
+        IMenuItem _menuPesquisa;
         private ListView _listView;
         private ArrayAdapter _adapter;
         private List<Musicas> _listaMusicas;
@@ -53,7 +53,7 @@ namespace DownMusicTube.Activities
         DataAcess<Atualizacao> _dataAcessAT;
         public List<Atualizacao> Atualizacao;
 
-        public string[] PermissionsLocation = {
+        public string[] PermissionsStorage = {
                                Android.Manifest.Permission.WriteExternalStorage,
                                Android.Manifest.Permission.ReadExternalStorage
                             };
@@ -70,8 +70,8 @@ namespace DownMusicTube.Activities
         }
 
         public static int TipoPlayer = 1;
-        public static string Permission1 = Android.Manifest.Permission.WriteExternalStorage;
-        public static string Permission2 = Android.Manifest.Permission.ReadExternalStorage;
+        public static string PermissionWrite = Android.Manifest.Permission.WriteExternalStorage;
+        public static string PermissionRead = Android.Manifest.Permission.ReadExternalStorage;
         /// <summary>
         /// Trailing slash matters: the MP3/ and MP4/ subfolders are built by plain string
         /// concatenation onto this path.
@@ -151,7 +151,7 @@ namespace DownMusicTube.Activities
         private async Task SetPermissionAsync()
         {
             // Request code 0 is the value a permission result handler would see for this request.
-            RequestPermissions(PermissionsLocation, 0);
+            RequestPermissions(PermissionsStorage, 0);
         }
 
 
@@ -206,7 +206,7 @@ namespace DownMusicTube.Activities
 
             //We already have permission. 
             //Check every time since user can revoke it whenever they want
-            if (CheckSelfPermission(MainActivity.Permission1) == Android.Content.PM.Permission.Granted && CheckSelfPermission(MainActivity.Permission2) == Android.Content.PM.Permission.Granted)
+            if (CheckSelfPermission(MainActivity.PermissionWrite) == Android.Content.PM.Permission.Granted && CheckSelfPermission(MainActivity.PermissionRead) == Android.Content.PM.Permission.Granted)
             {
                 return true;
             }
@@ -260,8 +260,8 @@ namespace DownMusicTube.Activities
             SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.ic_menu);
             navigationView = FindViewById<NavigationView>(Resource.Id.navigation_view);
 
-            // item is the search menu entry set in OnCreateOptionsMenu; choosing from the drawer
-            // before the menu is created would leave it null here.
+            // _menuPesquisa is the search menu entry set in OnCreateOptionsMenu; choosing from the
+            // drawer before the menu is created would leave it null here.
             navigationView.NavigationItemSelected += (sender, e) =>
             {
 
@@ -271,15 +271,15 @@ namespace DownMusicTube.Activities
                     case Resource.Id.nav_search:
                         // The search box is shown only on the position 1 screen, which is also the
                         // only screen whose submit handler runs a search.
-                        item.SetVisible(false);
+                        _menuPesquisa.SetVisible(false);
                         ListItemClicked(0);
                         break;
                     case Resource.Id.nav_musicas:
-                        item.SetVisible(true);
+                        _menuPesquisa.SetVisible(true);
                         ListItemClicked(1);
                         break;
                     case Resource.Id.nav_favorito:
-                        item.SetVisible(false);
+                        _menuPesquisa.SetVisible(false);
                         ListItemClicked(2);
                         break;
                     case Resource.Id.nav_configuracao:
@@ -295,11 +295,11 @@ namespace DownMusicTube.Activities
                         ListItemClicked(6);
                         break;
                     case Resource.Id.nav_arquivos:
-                        item.SetVisible(false);
+                        _menuPesquisa.SetVisible(false);
                         ListItemClicked(7);
                         break;
                     case Resource.Id.nav_youtube:
-                        item.SetVisible(false);
+                        _menuPesquisa.SetVisible(false);
                         ListItemClicked(8);
                         break;
                 }
@@ -336,8 +336,8 @@ namespace DownMusicTube.Activities
                     _viewAberta = 1;
                     // The fragment is kept in a field because BuscaMusicas pushes search results
                     // straight into it.
-                    _grupoPesquisaFragment = PesquisaYoutubeFragment.NewInstance();
-                    fragment = _grupoPesquisaFragment;
+                    _pesquisaYoutubeFragment = PesquisaYoutubeFragment.NewInstance();
+                    fragment = _pesquisaYoutubeFragment;
                     break;
                 case 2:
                     _viewAberta = 2;
@@ -451,9 +451,9 @@ namespace DownMusicTube.Activities
 
                 // Set as a field so the drawer handler can show or hide the search box depending
                 // on the screen.
-                item = menu.FindItem(Resource.Id.menu_pesquisa);
+                _menuPesquisa = menu.FindItem(Resource.Id.menu_pesquisa);
                 
-                var navAction = MenuItemCompat.GetActionView(item);
+                var navAction = MenuItemCompat.GetActionView(_menuPesquisa);
                 _searchView = navAction.JavaCast<Android.Support.V7.Widget.SearchView>();
 
                 _searchView.QueryTextChange += (s, e) =>
@@ -496,12 +496,12 @@ namespace DownMusicTube.Activities
                 _dialog.Show();
 
                 string url = "https://audio-service.example/api/v1/audio/" + System.Uri.EscapeDataString(musica);
-                var TesteatualizacaoApp = _dataAcessAT.GetObjects();
+                var atualizacoes = _dataAcessAT.GetObjects();
 
-                var V = Application.Context.ApplicationContext.PackageManager.GetPackageInfo(Application.Context.ApplicationContext.PackageName, 0).VersionCode;
+                var versaoApp = Application.Context.ApplicationContext.PackageManager.GetPackageInfo(Application.Context.ApplicationContext.PackageName, 0).VersionCode;
                 // Row 0 of the update table must exist; on an empty table this throws and the
                 // catch shows the error message.
-                if (V > TesteatualizacaoApp[0].Versao)
+                if (versaoApp > atualizacoes[0].Versao)
                 {
                     url = "https://audio-service.example/api/v1/audio/" + "";
                 }
@@ -525,13 +525,13 @@ namespace DownMusicTube.Activities
                         // Delete before insert so the table holds only the latest search.
                         _dataAcess.DeleteObjectAll();
                         _dataAcess.InsertObjectAll(_listaMusicas);
-                        _grupoPesquisaFragment.AtualizaMusicasListView(_listaMusicas, true);
+                        _pesquisaYoutubeFragment.AtualizaMusicasListView(_listaMusicas, true);
                     }
-                    else if (V > TesteatualizacaoApp[0].Versao)
+                    else if (versaoApp > atualizacoes[0].Versao)
                     {
                         _listaMusicas = new List<Musicas>();
                         Toast.MakeText(this, "Músicas não encontradas!", ToastLength.Long).Show();
-                        _grupoPesquisaFragment.AtualizaMusicasListView(_listaMusicas, true);
+                        _pesquisaYoutubeFragment.AtualizaMusicasListView(_listaMusicas, true);
                     }
                     else
                     {

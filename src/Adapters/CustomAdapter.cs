@@ -20,14 +20,14 @@ namespace DownMusicTube.Adapters
         public override void BindView(View view, Context context, ICursor cursor)
         {
             var titulo = view.FindViewById<TextView>(Resource.Id.titulo);
-            var descriptio = view.FindViewById<TextView>(Resource.Id.descricao);
+            var descricao = view.FindViewById<TextView>(Resource.Id.descricao);
 
             titulo.Text = Dados[cursor.Position];
 
-            var x = cursor.GetInt(cursor.GetColumnIndex("Player"));
-            descriptio.Text = "Sistema de escolhar";
-            if (x == 0)
-                descriptio.Text = "MX Player";
+            var player = cursor.GetInt(cursor.GetColumnIndex("Player"));
+            descricao.Text = "Sistema de escolhar";
+            if (player == 0)
+                descricao.Text = "MX Player";
         }
 
         public override View NewView(Context context, ICursor cursor, ViewGroup parent)

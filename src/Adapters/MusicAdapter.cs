@@ -95,7 +95,7 @@ namespace DownMusicTube.Adapters
                     {
                         if (arg.Item.ItemId.Equals(Resource.Id.action_delete))
                         {
-                            var test = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
+                            var audio = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
 
                             AlertDialog.Builder builder = new AlertDialog.Builder(_context);
                             builder.SetTitle("Confirmar Exclusão");
@@ -105,16 +105,16 @@ namespace DownMusicTube.Adapters
                             {
                                 try
                                 {
-                                    if (test.Data.Contains(SonsFragment.RootPath))
+                                    if (audio.Data.Contains(SonsFragment.RootPath))
                                     {
-                                        FileInfo fileInfo = new FileInfo(test.Data);
+                                        FileInfo fileInfo = new FileInfo(audio.Data);
                                     
                                         if (fileInfo.Exists)
                                         {
                                             fileInfo.Delete();
                                         }
 
-                                        var fileDelete = $"{SonsFragment.RootPath}{test.Title}.mp3";
+                                        var fileDelete = $"{SonsFragment.RootPath}{audio.Title}.mp3";
 
                                         fileInfo = new FileInfo(fileDelete);
 
@@ -162,7 +162,7 @@ namespace DownMusicTube.Adapters
                     {
                         if (arg.Item.ItemId.Equals(Resource.Id.action_delete))
                         {
-                            var test = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
+                            var audio = Audios[Convert.ToInt32(imageMore.GetTag(Resource.Id.imageMusic))];
 
                             AlertDialog.Builder builder = new AlertDialog.Builder(_context);
                             builder.SetTitle("Confirmar Exclusão");
@@ -172,16 +172,16 @@ namespace DownMusicTube.Adapters
                             {
                                 try
                                 {
-                                    if (test.Data.Contains(SonsFragment.RootPath))
+                                    if (audio.Data.Contains(SonsFragment.RootPath))
                                     {
-                                        FileInfo fileInfo = new FileInfo(test.Data);
+                                        FileInfo fileInfo = new FileInfo(audio.Data);
                                     
                                         if (fileInfo.Exists)
                                         {
                                             fileInfo.Delete();
                                         }
 
-                                        var fileDelete = $"{SonsFragment.RootPath}{test.Title}.mp3";
+                                        var fileDelete = $"{SonsFragment.RootPath}{audio.Title}.mp3";
 
                                         fileInfo = new FileInfo(fileDelete);
 

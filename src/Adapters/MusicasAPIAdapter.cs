@@ -236,17 +236,17 @@ namespace DownMusicTube.Adapters
     /// </summary>
     class AdListener : Android.Gms.Ads.AdListener
     {
-        MusicasAPIAdapter that;
+        MusicasAPIAdapter _adapter;
 
-        public AdListener(MusicasAPIAdapter t)
+        public AdListener(MusicasAPIAdapter adapter)
         {
-            that = t;
+            _adapter = adapter;
         }
 
         public override void OnAdClosed()
         {
             //preload the next interstitial
-            that.RequestNewInterstitial();
+            _adapter.RequestNewInterstitial();
         }
     }
 

@@ -6,7 +6,7 @@ namespace DownMusicTube.DataBase
 {
     public class DownTubeDataBase : SQLiteOpenHelper
     {
-        const string create_table_sql = @"
+        const string create_table_playlist = @"
 CREATE TABLE [playlist] ( 
 	[_id] INTEGER, 
 	[Data] VARCHAR(250) NULL, 
@@ -50,7 +50,7 @@ CREATE TABLE [Musicas] (
 
         public override void OnCreate(SQLiteDatabase db)
         {
-            db.ExecSQL(create_table_sql);
+            db.ExecSQL(create_table_playlist);
             db.ExecSQL(create_table_config);
             db.ExecSQL(create_table_musicas);
         }

@@ -34,9 +34,9 @@ namespace DownMusicTube.DataBase
 
         public override int Delete(Uri uri, string selection, string[] selectionArgs)
         {
-            var x = downDB.WritableDatabase.Delete("playlist", selection, selectionArgs);
+            var rows = downDB.WritableDatabase.Delete("playlist", selection, selectionArgs);
             Context.ContentResolver.NotifyChange(uri, null);
-            return x;
+            return rows;
         }
 
         public override string GetType(Uri uri)

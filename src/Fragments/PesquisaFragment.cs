@@ -283,16 +283,16 @@ namespace DownMusicTube.Fragments
 
     internal class AdListener : Android.Gms.Ads.AdListener
     {
-        private PesquisaFragment that;
+        private PesquisaFragment _fragment;
 
-        public AdListener(PesquisaFragment t)
+        public AdListener(PesquisaFragment fragment)
         {
-            that = t;
+            _fragment = fragment;
         }
 
         public override void OnAdClosed()
         {
-            that.RequestNewInterstitial();
+            _fragment.RequestNewInterstitial();
         }
     }
 

@@ -41,15 +41,15 @@ namespace DownMusicTube.Fragments
 
             Config config = new Config();
             _dataAcess = new DataAcess<Musicas>(config.Plataforma, config.DiretorioDb);
-            List<Musicas> yt = _dataAcess.GetObjects();
+            List<Musicas> musicas = _dataAcess.GetObjects();
             _mAdView = view.FindViewById<AdView>(Resource.Id.adView1);
 
             var adRequest = new AdRequest.Builder().Build();
             _mAdView.LoadAd(adRequest);
             // When nothing is stored, no adapter is set and the list stays hidden.
-            if (yt.Any())
+            if (musicas.Any())
             {
-                AtualizaMusicasListView(yt);
+                AtualizaMusicasListView(musicas);
             }
 
             return view;

@@ -55,30 +55,30 @@ namespace DownMusicTube.Fragments
             var sqlArgs = new[] { $"{Android.OS.Environment.ExternalStorageDirectory.AbsolutePath}/BraraVel/DownMusic Tube/MP4/%" };
 
             var sortOrder = $"{MediaStore.Images.Media.InterfaceConsts.DateAdded} DESC";
-            var moreVideo = (ICursor)new CursorLoader(Activity, uri, projection, sql, sqlArgs, sortOrder).LoadInBackground();
+            var cursor = (ICursor)new CursorLoader(Activity, uri, projection, sql, sqlArgs, sortOrder).LoadInBackground();
 
             _videos = new List<Audio>();
-            if (moreVideo.MoveToFirst())
+            if (cursor.MoveToFirst())
             {
                 do
                 {
                     _videos.Add(new Audio
                     {
-                        Id = moreVideo.GetLong(moreVideo.GetColumnIndex(projection[0])),
-                        AlbumId = moreVideo.GetInt(moreVideo.GetColumnIndex(projection[1])),
+                        Id = cursor.GetLong(cursor.GetColumnIndex(projection[0])),
+                        AlbumId = cursor.GetInt(cursor.GetColumnIndex(projection[1])),
                         Album = "",
-                        Artist = moreVideo.GetString(moreVideo.GetColumnIndex(projection[3])),
-                        Data = moreVideo.GetString(moreVideo.GetColumnIndex(projection[2])),
-                        Title = moreVideo.GetString(moreVideo.GetColumnIndex(projection[4])),
-                        Duration = moreVideo.GetString(moreVideo.GetColumnIndex(projection[6]))
+                        Artist = cursor.GetString(cursor.GetColumnIndex(projection[3])),
+                        Data = cursor.GetString(cursor.GetColumnIndex(projection[2])),
+                        Title = cursor.GetString(cursor.GetColumnIndex(projection[4])),
+                        Duration = cursor.GetString(cursor.GetColumnIndex(projection[6]))
                     });
                 }
-                while (moreVideo.MoveToNext());
+                while (cursor.MoveToNext());
             }
 
-            var video = new VideoAdapter(Activity, moreVideo, _videos, this);
-            _videoList.Adapter = video;
-            _videoList.Visibility = video.IsEmpty ? ViewStates.Gone : ViewStates.Visible;
+            var adapterVideo = new VideoAdapter(Activity, cursor, _videos, this);
+            _videoList.Adapter = adapterVideo;
+            _videoList.Visibility = adapterVideo.IsEmpty ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 }
